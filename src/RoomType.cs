@@ -1,0 +1,10 @@
+/// <summary>
+/// Describes which sides of a room are open for movement between rooms.
+/// </summary>
+public enum RoomType
+{
+    NoExit,
+    LeftRight,
+    LeftRightBottom,
+    LeftRightTop
+}
