@@ -47,7 +47,7 @@ namespace XnaGameSoupExample
                 {
                     // Every room starts as a branch room, so any cell the path never visits keeps
                     // this type.
-                    roomsGrid[y, x] = (int)RoomType.TunnelBranch;
+                    roomsGrid[y, x] = (int)RoomType.NoExit;
                 }
             }
 
@@ -75,14 +75,14 @@ namespace XnaGameSoupExample
                     case 1:
                     case 2:
                         //left, straight corner, or fork
-                        if (currentY > 0 && roomsGrid[currentY-1, currentX] == (int)RoomType.FlatRoomCorner)
+                        if (currentY > 0 && roomsGrid[currentY-1, currentX] == (int)RoomType.LeftRightBottom)
                         {
-                            roomsGrid[currentY, currentX] = (int)RoomType.FlatRoomFork; //fork
+                            roomsGrid[currentY, currentX] = (int)RoomType.LeftRightTop; //fork
                             currentX--;
                         }
                         else
                         {
-                            roomsGrid[currentY, currentX] = (int)RoomType.FlatRoom;
+                            roomsGrid[currentY, currentX] = (int)RoomType.LeftRight;
                             currentX--;
                         }
 
@@ -92,7 +92,7 @@ namespace XnaGameSoupExample
                         if (currentX < 0)
                         {
                             currentX = 0;
-                            roomsGrid[currentY, currentX] = (int)RoomType.FlatRoomCorner; //corner
+                            roomsGrid[currentY, currentX] = (int)RoomType.LeftRightBottom; //corner
                             currentY++;
                         }
 
@@ -101,14 +101,14 @@ namespace XnaGameSoupExample
                     case 3:
                     case 4:
                         //right, straight corner, or fork
-                        if (currentY > 0 && roomsGrid[currentY-1, currentX] == (int)RoomType.FlatRoomCorner)
+                        if (currentY > 0 && roomsGrid[currentY-1, currentX] == (int)RoomType.LeftRightBottom)
                         {
-                            roomsGrid[currentY, currentX] = (int)RoomType.FlatRoomFork; //fork
+                            roomsGrid[currentY, currentX] = (int)RoomType.LeftRightTop; //fork
                             currentX++;
                         }
                         else
                         {
-                            roomsGrid[currentY, currentX] = (int)RoomType.FlatRoom;
+                            roomsGrid[currentY, currentX] = (int)RoomType.LeftRight;
                             currentX++;
                         }
 
@@ -116,7 +116,7 @@ namespace XnaGameSoupExample
                         if (currentX == rooms_wide)
                         {
                             currentX = rooms_wide - 1;
-                            roomsGrid[currentY, currentX] = (int)RoomType.FlatRoomCorner; //corner
+                            roomsGrid[currentY, currentX] = (int)RoomType.LeftRightBottom; //corner
                             currentY++;
                         }
 
@@ -125,7 +125,7 @@ namespace XnaGameSoupExample
                     case 5:
                         // A corner always moves down a row, so the loop ends after the corner
                         // placed in the last row.
-                        roomsGrid[currentY, currentX] = (int)RoomType.FlatRoomCorner;
+                        roomsGrid[currentY, currentX] = (int)RoomType.LeftRightBottom;
                         currentY++;
                         break;
                 }
