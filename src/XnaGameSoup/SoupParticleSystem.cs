@@ -35,7 +35,7 @@ namespace XnaGameSoup
         }
 
         /// <summary>
-        /// Spawns count particles at random points of area, each with a random velocity, life in
+        /// Spawns count particles centred on random points of area, each with a random velocity, life in
         /// frames and rotation in degrees between the given bounds.
         /// </summary>
         public void Spawn(int count, Rectangle area, Vector2 minVelocity, Vector2 maxVelocity, Vector2 maxSpeed, int minLife, int maxLife,
@@ -43,7 +43,7 @@ namespace XnaGameSoup
         {
             for (int i = 0; i < count; i++)
             {
-                Vector2 position = new Vector2(area.X + Between(0, area.Width), area.Y + Between(0, area.Height));
+                Vector2 position = new Vector2(area.X + Between(0, area.Width), area.Y + Between(0, area.Height)) - new Vector2(size / 2f);
                 Vector2 velocity = new Vector2(Between(minVelocity.X, maxVelocity.X), Between(minVelocity.Y, maxVelocity.Y));
                 particles.Add(new Particle
                 {
