@@ -70,20 +70,13 @@ namespace XnaGameSoup
             Array.Fill(light, ambient.ToVector3());
         }
 
-        public void RenderLight(Vector2 position, float radius, Color colour)
-        {
-            RenderLight(position, radius, colour, 1);
-        }
-
         /// <summary>
         /// Adds the colour, intensity times, to every pixel within the radius that the light sees,
         /// fading from full at the centre to nothing at the radius. Rays cast around the light
         /// find how far it reaches in each direction before a shadow caster.
         /// </summary>
-        public void RenderLight(Vector2 position, float radius, Color colour, int intensity)
+        public void RenderLight(Vector2 position, float radius, Color colour, int intensity = 1)
         {
-            if (radius <= 0)
-                return;
             int rays = Math.Max(64, (int)(MathHelper.TwoPi * radius * 2));
             float[] reach = new float[rays];
             for (int i = 0; i < rays; i++)
