@@ -31,7 +31,7 @@ public class Player
     private SoupAnimation currentAnimation;
 
     public SoupParticleSystem particles;
-    public SoupParticleSystem part2;
+    public SoupParticleSystem smokeParticles;
 
     public bool alive = true;
 
@@ -46,7 +46,7 @@ public class Player
     public Player(Texture2D texture, Vector2 startPosition, Texture2D fire, Texture2D smoke)
     {
         particles = new SoupParticleSystem(fire, 2);
-        part2 = new SoupParticleSystem(smoke, 4);
+        smokeParticles = new SoupParticleSystem(smoke, 4);
 
         this.texture = texture;
         // The 10x15 hitbox matches the 10x15 animation frame size used below.
@@ -166,7 +166,7 @@ public class Player
                 flamepos = collider.rectangle;
                 flamepos.Inflate(-4, -4);
                 flamepos.Y += 6;
-                part2.Spawn(1, flamepos, new Vector2(-0.3f, 1.2f), new Vector2(0.3f, 1.2f), Vector2.One * 5, 8, 13, 0, 180, true, Vector2.One * 0.5f, Vector2.One, 0.5f, 0.0f);
+                smokeParticles.Spawn(1, flamepos, new Vector2(-0.3f, 1.2f), new Vector2(0.3f, 1.2f), Vector2.One * 5, 8, 13, 0, 180, true, Vector2.One * 0.5f, Vector2.One, 0.5f, 0.0f);
                 
                 JetPackOn = true;
             }
@@ -270,7 +270,7 @@ public class Player
                 }
             }
 
-            part2.Update(collisionMap, Vector2.Zero);
+            smokeParticles.Update(collisionMap, Vector2.Zero);
             particles.Update(collisionMap, Vector2.Zero);
             
             // update the animation player
@@ -303,7 +303,7 @@ public class Player
 
         // Smoke is drawn before fire and both before the sprite, so the flame covers the smoke and
         // the player covers both.
-        part2.Draw(spriteBatch, -offset);
+        smokeParticles.Draw(spriteBatch, -offset);
         particles.Draw(spriteBatch, -offset);
         
         animPlayer.Draw(spriteBatch,
