@@ -102,8 +102,7 @@ public class Player
         {
             Vector2 accel = new Vector2(0.15f, 0);
             Vector2 accelInAir = new Vector2(0.15f, 0);
-            // Positive y points down, so this negative value is the upward jump kick, not gravity.
-            Vector2 gravity = new Vector2(0, -1.5f); //jump impulse
+            Vector2 jumpImpulse = new Vector2(0, -1.5f);
             float airResistance = 0.8f;
 
             //the input acceleration - starts with gravity pulling down
@@ -138,7 +137,7 @@ public class Player
                 //jump if we're on the ground
                 if (collider._touchingBottom)
                 {
-                    inputAcceleration += gravity;
+                    inputAcceleration += jumpImpulse;
                 }
             }
 
