@@ -25,16 +25,14 @@ namespace XnaGameSoupExample
 
         public int[,] GenerateLevel(int rooms_wide, int rooms_high, Player player, int[,] levelBg)
         {
-            // Despite the names these are tile counts, e.g. 4 rooms wide gives 40 tiles and 3
-            // rooms high gives 24 tiles.
-            int roomWidthPixels = rooms_wide * RoomWidth;   //convert from room width to tile width
-            int roomHeightPixels = rooms_high * RoomHeight;   //convert from room height to tile height
+            int levelWidthTiles = rooms_wide * RoomWidth;   //convert from room width to tile width
+            int levelHeightTiles = rooms_high * RoomHeight;   //convert from room height to tile height
 
-            //create a grid of tiles, size roomHeightPixels high by roomWidthPixels wide
-            int[,] levelGrid = new int[roomHeightPixels, roomWidthPixels];
+            //create a grid of tiles, size levelHeightTiles high by levelWidthTiles wide
+            int[,] levelGrid = new int[levelHeightTiles, levelWidthTiles];
             // Local background grid; it is copied into the caller's levelBg, which must already be
             // at least (tiles high + 2) by (tiles wide + 2) or the border loop throws.
-            int[,] levelBG = new int[roomHeightPixels, roomWidthPixels];
+            int[,] levelBG = new int[levelHeightTiles, levelWidthTiles];
 
             //create a grid of rooms, with size rooms_high rooms tall by rooms_wide rooms wide
             int[,] roomsGrid = new int[rooms_high, rooms_wide];
@@ -155,12 +153,12 @@ namespace XnaGameSoupExample
 
             // add a 1-tile border around the whole level
 
-            int[,] finalLevel = new int[roomHeightPixels+2, roomWidthPixels+2];
+            int[,] finalLevel = new int[levelHeightTiles+2, levelWidthTiles+2];
 
             // create full border
-            for (y = 0; y < roomHeightPixels+2; y++)
+            for (y = 0; y < levelHeightTiles+2; y++)
             {
-                for (x = 0; x < roomWidthPixels+2; x++)
+                for (x = 0; x < levelWidthTiles+2; x++)
                 {
                     // The whole padded grid is filled with wall first, and the inner copy then
                     // overwrites all but the outer ring.
@@ -170,9 +168,9 @@ namespace XnaGameSoupExample
             }
 
             //copy in the actual level
-            for (y = 0; y < roomHeightPixels; y++)
+            for (y = 0; y < levelHeightTiles; y++)
             {
-                for (x = 0; x < roomWidthPixels; x++)
+                for (x = 0; x < levelWidthTiles; x++)
                 {
                     // Offset by one so the level sits inside the border ring.
                     finalLevel[y+1, x+1] = levelGrid[y, x];
