@@ -32,7 +32,7 @@ namespace XnaGameSoupExample
             int[,] levelGrid = new int[levelHeightTiles, levelWidthTiles];
             // Local background grid; it is copied into the caller's levelBg, which must already be
             // at least (tiles high + 2) by (tiles wide + 2) or the border loop throws.
-            int[,] levelBG = new int[levelHeightTiles, levelWidthTiles];
+            int[,] backgroundGrid = new int[levelHeightTiles, levelWidthTiles];
 
             //create a grid of rooms, with size rooms_high rooms tall by rooms_wide rooms wide
             int[,] roomsGrid = new int[rooms_high, rooms_wide];
@@ -142,7 +142,7 @@ namespace XnaGameSoupExample
                     CopyRoom(levelGrid, room, x, y);
 
                     room = Rooms.GetLevel((RoomType)roomsGrid[y, x], false);
-                    CopyRoom(levelBG, room, x, y);
+                    CopyRoom(backgroundGrid, room, x, y);
                 }
             }
 
@@ -174,7 +174,7 @@ namespace XnaGameSoupExample
                 {
                     // Offset by one so the level sits inside the border ring.
                     finalLevel[y+1, x+1] = levelGrid[y, x];
-                    levelBg[y+1, x+1] = levelBG[y, x];
+                    levelBg[y+1, x+1] = backgroundGrid[y, x];
                 }
             }
 
