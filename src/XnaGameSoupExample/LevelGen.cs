@@ -135,10 +135,9 @@ namespace XnaGameSoupExample
             {
                 for (x = 0; x < rooms_wide; x++)
                 {
-                    int[,] room = null;
                     // The true and false calls fetch the foreground and background tiles for the
                     // same room type, so both grids stay aligned room by room.
-                    room = Rooms.GetLevel((RoomType)roomsGrid[y, x], true);
+                    int[,] room = Rooms.GetLevel((RoomType)roomsGrid[y, x], true);
                     CopyRoom(levelGrid, room, x, y);
 
                     room = Rooms.GetLevel((RoomType)roomsGrid[y, x], false);
