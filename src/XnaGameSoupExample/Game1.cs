@@ -90,9 +90,8 @@ namespace XnaGameSoupExample
             //Initializing these values so we can reference them without calling potentially costly functions multiple times
             scaleFactor = (int)Math.Ceiling((float)GraphicsDevice.Viewport.Width / ScreenPixelsHorizontal);
             // The extra pixel leaves the buffer one column wider than the visible area, so scaling
-            // never exposes an uncovered edge. The width repeats ScreenPixelsHorizontal and must
-            // be kept in step with it.
-            bufferResolutionWidth = 300 + 1;
+            // never exposes an uncovered edge.
+            bufferResolutionWidth = ScreenPixelsHorizontal + 1;
             // Example: a 720-pixel-high viewport with a scale factor of 5 gives 720 / 5 + 1 = 145
             // rows.
             bufferResolutionHeight = (GraphicsDevice.Viewport.Height / scaleFactor) + 1;
