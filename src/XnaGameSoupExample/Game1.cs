@@ -203,7 +203,7 @@ namespace XnaGameSoupExample
                     Vector2 bpos = bullet_colliders[iteration].rectanglePosition;
                     // The spark burst is centred on the bullet's last position, offset by one
                     // pixel to sit roughly in its middle.
-                    bullet_particles.Spawn(50, new Rectangle((int)bpos.X + 1, (int)bpos.Y, 2, 2), new Vector2(-2, -2), new Vector2(2, 2), new Vector2(5, 5), 8, LevelWidth, 0, 180, true, new Vector2(0.5f, 0.5f), new Vector2(0.5f, 0.5f), 1.5f, 0);
+                    bullet_particles.Spawn(50, new Rectangle((int)bpos.X + 1, (int)bpos.Y, 2, 2), new Vector2(-2, -2), new Vector2(2, 2), new Vector2(5, 5), 8, 10, 0, 180, true, new Vector2(0.5f, 0.5f), new Vector2(0.5f, 0.5f), 1.5f, 0);
                     // Removing an item shifts the later items down one place, so the index steps
                     // back to avoid skipping the next bullet.
                     bullet_colliders.RemoveAt(iteration);
